@@ -1,6 +1,6 @@
 // The start: plays the game from Menu01 on the platform given first (android, iphone, none), with
 // one command a line from standard input: click NAME, shoot VALUE, hit NAME, key Escape,
-// wait SECONDS. After each it runs a second of frames and prints what the scene shows.
+// wait SECONDS. After each it runs 0.6 s of frames and prints what the scene shows.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -16,11 +16,12 @@ Show();
 for (string line; (line = Console.ReadLine()) != null;)
 {
     string[] w = line.Trim().Split(' ', 2);
-    if (w.Length < 2)
+    Console.WriteLine();
+    if (w.Length < 2 || w[0] == "#")
     {
+        Console.WriteLine(line);
         continue;
     }
-    Console.WriteLine();
     Console.WriteLine("> " + line);
     bool found = true;
     if (w[0] == "click")
@@ -48,7 +49,7 @@ for (string line; (line = Console.ReadLine()) != null;)
     {
         Console.WriteLine(w[1] + ": not in this scene");
     }
-    Engine.Run(1f);
+    Engine.Run(0.6f);
     Show();
 }
 
