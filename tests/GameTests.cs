@@ -143,6 +143,8 @@ public class GameTests
             .GetComponent<Image>().overrideSprite.name);
         Assert.True(Shown("PanelHelp"));
         Assert.False(Shown("butG"));
+        Play("Piste02");
+        Assert.Equal("Menu02", Application.loadedLevelName);
     }
 
     [Fact]
@@ -191,6 +193,7 @@ public class GameTests
         Assert.True(Shown("BlockSoon"));
         Assert.False(Shown("butD"));
         Get<Scene02Manager>("Scene02Manager").gotoNext();
+        Assert.Equal(4, GameManager.instance.getParcours());
         Play("butG", "butG", "butG");
         Assert.Equal(1, GameManager.instance.getParcours());
         Get<Scene02Manager>("Scene02Manager").gotoPrev();
