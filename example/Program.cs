@@ -47,7 +47,7 @@ for (string line; (line = Console.ReadLine()) != null;)
     }
     if (!found)
     {
-        Console.WriteLine(w[1] + ": not in this scene");
+        Console.WriteLine(w[0] == "shoot" ? "no track in this scene" : w[1] + ": not in this scene");
     }
     Engine.Run(0.6f);
     Show();
