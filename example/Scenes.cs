@@ -33,12 +33,11 @@ public static class Scenes
         return o;
     }
 
-    static CanvasGroup Hide(CanvasGroup cg)
+    static void Hide(CanvasGroup cg)
     {
         cg.alpha = 0f;
         cg.interactable = false;
         cg.blocksRaycasts = false;
-        return cg;
     }
 
     // A panel hidden until its Animator plays an In state.
