@@ -19,8 +19,8 @@ public class GameManager : MonoBehaviour
 
     private void Awake()
     {
-        // The first instance is kept; later copies destroy their object so one manager survives
-        // scene loads.
+        // The first instance is kept; later copies destroy their object and stop here, so one
+        // manager survives scene loads.
         if (instance == null)
         {
             instance = this;
@@ -28,6 +28,7 @@ public class GameManager : MonoBehaviour
         else if (instance != this)
         {
             Destroy(gameObject);
+            return;
         }
         DontDestroyOnLoad(gameObject);
         initSuccess();
