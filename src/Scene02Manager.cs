@@ -148,21 +148,18 @@ public class Scene02Manager : MonoBehaviour
 
         for (int i = 1; i < 11; i = i + 1)
         {
-            // Loop variable
-            int i2 = i;
-
             string pisteString;
             string pisteName;
 
-            if (i2 > 9)
+            if (i > 9)
             {
-                pisteString = "p" + i2;
-                pisteName = "Piste" + i2;
+                pisteString = "p" + i;
+                pisteName = "Piste" + i;
             }
             else
             {
-                pisteString = "p0" + i2;
-                pisteName = "Piste0" + i2;
+                pisteString = "p0" + i;
+                pisteName = "Piste0" + i;
             }
 
 
@@ -278,7 +275,7 @@ public class Scene02Manager : MonoBehaviour
 
 
             // Images
-            imageImage.overrideSprite = pistes[i2 - 1];
+            imageImage.overrideSprite = pistes[i - 1];
         }
 
 
