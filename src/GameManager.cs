@@ -218,9 +218,8 @@ public class GameManager : MonoBehaviour
         newScene = name;
         changeScene = true;
         //instruction pour changer de scene par un autre script
-        float start = Time.realtimeSinceStartup;
         // Called at 10.0 s, the load happens on the first frame after 10.5 s; a second call before
         // then replaces the scene and restarts the wait.
-        delay = start + 0.5f;
+        delay = Time.realtimeSinceStartup + 0.5f;
     }
 }

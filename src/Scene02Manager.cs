@@ -334,10 +334,8 @@ public class Scene02Manager : MonoBehaviour
     public void gotoPiste(string pisteString)
     {
         // The scene name is the course key plus the track key, e.g. "p02" + "p05" gives "p02p05".
-        string parcoursStringRes = parcoursString + pisteString;
-
         fadeCS.fadeOut();
-        gm.LoadScene(parcoursStringRes);
+        gm.LoadScene(parcoursString + pisteString);
     }
 
     public void gotoNext()
